@@ -1,0 +1,10 @@
+namespace SpeechGenLib.WaveLists
+{
+    /// <summary>
+    /// Pending wave repository
+    /// </summary>
+    public interface IPendingWaveRepository
+    {
+        bool Check();
+    }
+}
