@@ -17,6 +17,21 @@ namespace Tests
         /// <returns>Exit code, standard output, standard error</returns>
         public static Tuple<int, string, string> EntryPoint(string assemblyName, params string[] args)
         {
+            var exitCode = 0;
+            var output = Capture(() =>
+            {
+                var result = Assembly.Load(assemblyName).EntryPoint.Invoke(null, new object[] { args });
+                exitCode = result == null ? Environment.ExitCode : (int)result;
+            });
+            return Tuple.Create(exitCode, output.Item1, output.Item2);
+        }
+
+        /// <summary>
+        /// Runs the action with the console captured
+        /// </summary>
+        /// <returns>Standard output, standard error</returns>
+        public static Tuple<string, string> Capture(Action action)
+        {
             var output = new StringWriter();
             var error = new StringWriter();
             var oldOutput = Console.Out;
@@ -26,8 +41,8 @@ namespace Tests
             Environment.ExitCode = 0;
             try
             {
-                var result = Assembly.Load(assemblyName).EntryPoint.Invoke(null, new object[] { args });
-                return Tuple.Create(result == null ? Environment.ExitCode : (int)result, output.ToString(), error.ToString());
+                action();
+                return Tuple.Create(output.ToString(), error.ToString());
             }
             finally
             {

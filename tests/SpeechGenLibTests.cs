@@ -22,18 +22,8 @@ namespace Tests
             File.WriteAllText(config, "<Characters><Voice rate=\"5\">en-us</Voice>"
                 + "<Character guid=\"" + ALICE + "\" name=\"Alice\" voice=\"en-us\"/>"
                 + "<Character guid=\"" + BOB + "\" name=\"Bob\" voice=\"no-such-voice\"/></Characters>");
-            var error = new StringWriter();
-            var oldError = Console.Error;
-            Console.SetError(error);
             var repository = new CharacterVoiceRepository(new ConsoleLog(), new VoiceRepository());
-            try
-            {
-                Assert.True(repository.Load(config));
-            }
-            finally
-            {
-                Console.SetError(oldError);
-            }
+            var error = Run.Capture(() => Assert.True(repository.Load(config))).Item2;
 
             float? rate;
             Assert.Equal("en-us", repository.GetVoiceNameAndRate(ALICE, out rate));
@@ -41,7 +31,7 @@ namespace Tests
             Assert.Equal("ALICE", repository.GetCharacterName(ALICE));
             Assert.Equal("en", repository.GetVoiceNameAndRate(BOB, out rate));
             Assert.Null(rate);
-            Assert.Contains("Voice: \"no-such-voice\" is not installed", error.ToString());
+            Assert.Contains("Voice: \"no-such-voice\" is not installed", error);
             Assert.Equal("en", repository.GetVoiceNameAndRate(Guid.NewGuid(), out rate));
 
             File.WriteAllText(config, "<Characters>");
@@ -56,10 +46,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(pendingFolder, "EMPTY.xml"), "<Pack name=\"EMPTY\"/>");
             File.WriteAllText(Path.Combine(pendingFolder, "FULL.xml"), "<Pack name=\"FULL\"><Bank name=\"B\" operation=\"remove\"/></Pack>");
             var log = new ConsoleLog();
-            var error = new StringWriter();
-            var oldError = Console.Error;
-            Console.SetError(error);
-            try
+            var error = Run.Capture(() =>
             {
                 var empty = new PendingWaveRepository(log, "EMPTY");
                 Assert.True(empty.Load(folder) && empty.Check());
@@ -67,16 +54,12 @@ namespace Tests
                 var full = new PendingWaveRepository(log, "FULL");
                 Assert.True(full.Load(folder));
                 Assert.False(full.Check());
-                Assert.Contains("There are pending waves for pack: \"FULL\"", error.ToString());
 
                 var missing = new PendingWaveRepository(log, "MISSING");
                 Assert.False(missing.Load(folder));
                 Assert.False(missing.Check());
-            }
-            finally
-            {
-                Console.SetError(oldError);
-            }
+            }).Item2;
+            Assert.Contains("There are pending waves for pack: \"FULL\"", error);
         }
 
         [Fact]
