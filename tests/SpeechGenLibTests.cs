@@ -93,6 +93,15 @@ namespace Tests
 
             Assert.Equal(1, result.Item1);
             Assert.Contains("There are pending waves", result.Item3);
+
+            // Empty stale built folders are removes too, so they count as a modification
+            File.WriteAllText(Path.Combine(folder, "waves", "BuiltWaves", "PACK.xml"), "<Pack name=\"PACK\"><Bank name=\"EMPTY\"/>"
+                + "<Bank name=\"BANK1\"><WaveFolder name=\"GONE\"/><WaveFolder name=\"CONV1\"><WaveFolder name=\"ALICE\"/></WaveFolder></Bank></Pack>");
+            File.WriteAllText(Path.Combine(folder, "waves", "PendingWaves", "PACK.xml"), "<Pack name=\"PACK\"/>");
+            Assert.DoesNotContain("not modified", Run.EntryPoint("SpeechGenLibExample", args).Item2);
+            pending = XDocument.Load(Path.Combine(folder, "waves", "PendingWaves", "PACK.xml"));
+            Assert.Equal("remove", (string)find("Bank", "EMPTY").Attribute("operation"));
+            Assert.Equal("remove", (string)find("WaveFolder", "GONE").Attribute("operation"));
         }
     }
 }

@@ -267,11 +267,12 @@ namespace SpeechGenLib.SpeechGeneration
         /// <returns>Modified</returns>
         private bool DeleteBank(IWaveFolder builtBank, IBankFolder pendingBankFolder)
         {
-            // The remove bank is added before its contents are filled in, so it is attached even
-            // when the built bank is empty and the method returns false.
+            // The remove bank is attached even when the built bank is empty, so the pending folder
+            // is always modified.
             var bank = new Bank(log: m_log, name: builtBank.Id, operation: WaveListOperation.remove);
             pendingBankFolder.Add(wave: bank);
-            return this.DeleteWaveFolders(builtWaveFolder: builtBank, pendingWaveFolder: bank);
+            this.DeleteWaveFolders(builtWaveFolder: builtBank, pendingWaveFolder: bank);
+            return true;
         }
 
         /// <summary>
@@ -284,10 +285,11 @@ namespace SpeechGenLib.SpeechGeneration
         {
             // As with DeleteBank, the remove folder is attached to its parent whatever
             // DeleteWaveFolders returns, so an empty built folder still yields a remove entry
-            // while reporting no modification.
+            // and a modification.
             var waveFolder = new WaveFolder(log: m_log, name: builtWaveFolder.Id, operation: WaveListOperation.remove);
             pendingParentWaveFolder.Add(wave: waveFolder);
-            return this.DeleteWaveFolders(builtWaveFolder: builtWaveFolder, pendingWaveFolder: waveFolder);
+            this.DeleteWaveFolders(builtWaveFolder: builtWaveFolder, pendingWaveFolder: waveFolder);
+            return true;
         }
 
         /// <summary>
